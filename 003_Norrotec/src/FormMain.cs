@@ -30,6 +30,7 @@ namespace Norrotec
             {
                 MessageBox.Show("Platform Error: " + ex.Message);
                 Close();
+                return;
             }
 
             // Checking this raises CheckedChanged, so the light is switched off at start.

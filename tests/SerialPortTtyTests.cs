@@ -1,0 +1,156 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+using Taldeto.IO;
+using Xunit;
+
+namespace Taldeto.Tests
+{
+    /// <summary>
+    /// SerialPort on the slave of a pseudo-terminal pair, through the kernel32 stand-in; the test
+    /// plays the far end at the master.
+    /// </summary>
+    public class SerialPortTtyTests : IDisposable
+    {
+        [DllImport("libc", SetLastError = true)] static extern int posix_openpt(int flags);
+        [DllImport("libc")] static extern int grantpt(int fd);
+        [DllImport("libc")] static extern int unlockpt(int fd);
+        [DllImport("libc")] static extern IntPtr ptsname(int fd);
+        [DllImport("libc")] static extern IntPtr read(int fd, byte[] buffer, IntPtr count);
+        [DllImport("libc")] static extern IntPtr write(int fd, byte[] buffer, IntPtr count);
+        [DllImport("libc")] static extern int close(int fd);
+
+        const int O_RDWR = 2, O_NOCTTY = 0x100;
+
+        readonly int m_master;
+        readonly string m_slave;
+        readonly SerialPort m_port;
+
+        public SerialPortTtyTests()
+        {
+            m_master = posix_openpt(O_RDWR | O_NOCTTY);
+            Assert.True(m_master >= 0 && grantpt(m_master) == 0 && unlockpt(m_master) == 0);
+            m_slave = Marshal.PtrToStringAnsi(ptsname(m_master));
+            m_port = new SerialPort(m_slave) { ReadTimeout = 1000 };
+            m_port.Open();
+        }
+
+        public void Dispose()
+        {
+            m_port.Close();
+            close(m_master);
+        }
+
+        void Send(string text)
+        {
+            byte[] bytes = Encoding.ASCII.GetBytes(text);
+            write(m_master, bytes, (IntPtr)bytes.Length);
+        }
+
+        string Receive(int count)
+        {
+            var received = new StringBuilder();
+            var buffer = new byte[count];
+            while (received.Length < count)
+            {
+                int n = (int)read(m_master, buffer, (IntPtr)(count - received.Length));
+                Assert.True(n > 0);
+                received.Append(Encoding.ASCII.GetString(buffer, 0, n));
+            }
+            return received.ToString();
+        }
+
+        /// <summary>Waits, a bounded time, until the port has count bytes queued.</summary>
+        void AwaitQueued(int count)
+        {
+            for (int i = 0; i < 100 && m_port.BytesToRead < count; i++)
+                Thread.Sleep(10);
+        }
+
+        [Fact]
+        public void OpenAppliesTheLineSettingsToTheTty()
+        {
+            m_port.Close();
+            var port = new SerialPort(m_slave, 9600, Parity.Even, 7, StopBits.Two);
+            port.Open();
+
+            var stty = Process.Start(new ProcessStartInfo("stty", "-F " + m_slave + " -a") { RedirectStandardOutput = true, UseShellExecute = false });
+            string settings = stty.StandardOutput.ReadToEnd();
+            stty.WaitForExit();
+            port.Close();
+
+            // A pseudo-terminal keeps 8 data bits and no parity bit whatever is asked (cs8 -parenb);
+            // even parity still turns input parity checking on.
+            Assert.Contains("speed 9600 baud", settings);
+            foreach (string flag in new[] { " cstopb", " inpck", " -crtscts", " -ixon", " -icanon", " -echo" })
+                Assert.Contains(flag, settings);
+        }
+
+        [Fact]
+        public void WritesReachTheFarEnd()
+        {
+            m_port.Write(Encoding.ASCII.GetBytes("line\n"));
+            m_port.Write("text");
+            m_port.WriteByte((byte)'!');
+
+            Assert.Equal("line\ntext!", Receive(10));
+            Assert.Equal(0, m_port.BytesToWrite);
+        }
+
+        [Fact]
+        public void ReadLineEndsAtCarriageReturnOrLineFeed()
+        {
+            Send("first\r\nsecond\n");
+
+            Assert.Equal("first", m_port.ReadLine());
+            Assert.Equal("", m_port.ReadLine());
+            Assert.Equal("second", m_port.ReadLine());
+        }
+
+        [Fact]
+        public void QueuedBytesAreCountedReadAndDiscarded()
+        {
+            Send("xyz");
+            AwaitQueued(3);
+            Assert.Equal(3, m_port.BytesToRead);
+            Assert.Equal("xyz", m_port.ReadExisting());
+
+            Send("stale");
+            AwaitQueued(5);
+            m_port.DiscardInBuffer();
+            Assert.Equal(0, m_port.BytesToRead);
+            Assert.Equal("", m_port.ReadExisting());
+
+            LineError errors = m_port.GetErrors();
+            Assert.False(errors.Break || errors.Frame || errors.Parity || errors.RXOverrun || errors.TXOverrun);
+        }
+
+        [Fact]
+        public void ReadReturnsNothingWhenTheTimeoutPasses()
+        {
+            m_port.ReadTimeout = 100;
+
+            Assert.Equal(0, m_port.Read(new byte[8], 0, 8));
+            Assert.Equal("", m_port.ReadLine());
+        }
+
+        [Fact]
+        public void OpenAndCloseKeepTheirOrder()
+        {
+            Assert.Throws<InvalidOperationException>(() => m_port.Open());
+
+            m_port.Close();
+            Assert.False(m_port.IsOpen);
+            Assert.Throws<InvalidOperationException>(() => m_port.DiscardInBuffer());
+
+            m_port.Open();
+            Send("again\n");
+            Assert.Equal("again", m_port.ReadLine());
+
+            Assert.Throws<Win32Exception>(() => new SerialPort("/dev/no-such-tty").Open());
+        }
+    }
+}
