@@ -92,12 +92,16 @@ namespace Taldeto.Tests
         [Fact]
         public void WritesReachTheFarEnd()
         {
+            // RTS is raised around each write and dropped after it; a pseudo-terminal has no modem lines.
+            m_port.AutoRts = true;
             m_port.Write(Encoding.ASCII.GetBytes("line\n"));
             m_port.Write("text");
             m_port.WriteByte((byte)'!');
 
             Assert.Equal("line\ntext!", Receive(10));
             Assert.Equal(0, m_port.BytesToWrite);
+            Assert.False(m_port.Rts);
+            Assert.False(m_port.Cts || m_port.Dsr || m_port.Ring || m_port.Dcd);
         }
 
         [Fact]
@@ -122,6 +126,7 @@ namespace Taldeto.Tests
             AwaitQueued(5);
             m_port.DiscardInBuffer();
             Assert.Equal(0, m_port.BytesToRead);
+            m_port.Flush();
             Assert.Equal("", m_port.ReadExisting());
 
             LineError errors = m_port.GetErrors();
@@ -129,12 +134,15 @@ namespace Taldeto.Tests
         }
 
         [Fact]
-        public void ReadReturnsNothingWhenTheTimeoutPasses()
+        public void ReadReturnsNothingOnceTheTimeoutPasses()
         {
             m_port.ReadTimeout = 100;
 
             Assert.Equal(0, m_port.Read(new byte[8], 0, 8));
             Assert.Equal("", m_port.ReadLine());
+
+            m_port.ReadTimeout = 0;
+            Assert.Equal(0, m_port.Read(new byte[8], 0, 8));
         }
 
         [Fact]
