@@ -74,10 +74,14 @@ namespace Taldeto.Tests
         {
             PlatformManager.Instance.I2c[0].Write(WriteAddress, new byte[] { 0xA5 });
             byte[] seen = new byte[4];
+            bool pictureChanged = false;
             Assert.True(RunProgram(form =>
             {
                 seen[0] = Led();
+                PictureBox picture = (PictureBox)form.Controls.Find("PictureBoxLED", true).Single();
+                System.Drawing.Image off = picture.Image;
                 Choose(form, "RadioButtonRed");
+                pictureChanged = picture.Image != off;
                 seen[1] = Led();
                 Choose(form, "RadioButtonAmber");
                 seen[2] = Led();
@@ -87,6 +91,7 @@ namespace Taldeto.Tests
             }, Fail));
 
             Assert.Equal(new byte[] { 0xA7, 0xA6, 0xA4, 0xA5 }, seen);
+            Assert.True(pictureChanged);
         }
     
         [Fact]
