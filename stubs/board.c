@@ -3,8 +3,9 @@
  * vendors' hardware. Built twice: with -DAIDI into libAidi.so and with -DCGOS into libCgos.so,
  * laid beside the plug-in that imports it.
  *
- * It simulates one CPU board with three I2C controllers, in index order an SMBus (instance 0), a
- * primary bus (instance 0) and one of unknown type. Each device on a bus is 256 bytes of memory,
+ * It simulates one CPU board, named BOARD_NAME, with three I2C controllers, in index order an SMBus
+ * (instance 0), a primary bus (instance 0) and one of unknown type, and one CPU fan (unit 0) that
+ * turns at 3000 rpm and is in alarm. Each device on a bus is 256 bytes of memory,
  * keyed by its 7-bit address (the 8-bit address shifted right once). A plain write stores from
  * offset 0 and a plain read returns from offset 0; a register write or read touches the one byte
  * at the register index; a combined transfer writes, then reads. Only the entry points the
@@ -28,6 +29,9 @@ typedef int BOOL;
 #define HANDLE 1
 #define BUSES 3
 #define DEVICE_SIZE 256
+#define BOARD_NAME "CPU-STANDIN"
+#define FAN_RPM 3000
+#define FAN_ACTIVE_ALARM 3
 
 static const uint32_t types[BUSES] = { 0x20000, 0x10000, 0 };
 static uint8_t memory[BUSES][128][DEVICE_SIZE];
@@ -48,6 +52,33 @@ BOOL API(BoardOpen)(board_class c, uint32_t num, uint32_t flags, uint32_t *handl
         return 0;
     open_count++;
     *handle = HANDLE;
+    return 1;
+}
+
+BOOL API(BoardOpenByName)(const char *name, uint32_t *handle)
+{
+    if (name == NULL || strcmp(name, BOARD_NAME) != 0)
+        return 0;
+    open_count++;
+    *handle = HANDLE;
+    return 1;
+}
+
+/* The name and its NUL must fit the size the caller gives. */
+BOOL API(BoardGetName)(uint32_t h, char *name, uint32_t size)
+{
+    if (h != HANDLE || open_count == 0 || size < sizeof BOARD_NAME)
+        return 0;
+    memcpy(name, BOARD_NAME, sizeof BOARD_NAME);
+    return 1;
+}
+
+BOOL API(FanGetCurrent)(uint32_t h, uint32_t unit, uint32_t *setting, uint32_t *status)
+{
+    if (h != HANDLE || open_count == 0 || unit != 0)
+        return 0;
+    *setting = FAN_RPM;
+    *status = FAN_ACTIVE_ALARM;
     return 1;
 }
 

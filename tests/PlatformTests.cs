@@ -35,6 +35,29 @@ namespace Taldeto.Tests
             Assert.Equal(new byte[] { 9, 8 }, bus.ReadWrite(0xA0, new byte[] { 9, 8 }));
         }
 
+        [Theory]
+        [InlineData("Aidi.plugin.dll", "Norrotec.ComExpress.Aidi.AidiLib")]
+        [InlineData("Cgos.plugin.dll", "Norrotec.ComExpress.Cgos.CgosLib")]
+        public void BoardLibraryOpensByNameAndReportsTheFan(string plugin, string library)
+        {
+            Type type = Assembly.LoadFrom(Path.Combine(TestSetup.PluginFolder, plugin)).GetType(library);
+            object lib = Activator.CreateInstance(type, true);
+            Func<string, object[], object> call = (name, args) => type.GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic,
+                null, args.Select(arg => arg.GetType()).ToArray(), null).Invoke(lib, args);
+
+            call("BoardOpen", new object[] { "CPU-STANDIN" });
+            try
+            {
+                Assert.Equal("CPU-STANDIN", call("BoardGetName", new object[0]));
+                // The stand-in's CPU fan turns at 3000 rpm and is active and in alarm.
+                Assert.Equal("CPU:ACTIVE, ALARM", call("FanStatus", new object[] { 0 }));
+            }
+            finally
+            {
+                call("BoardClose", new object[0]);
+            }
+        }
+
         [Fact]
         public void AidiReadsMoreThanOneChunk()
         {

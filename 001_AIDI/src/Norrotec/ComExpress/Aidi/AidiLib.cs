@@ -43,6 +43,7 @@ namespace Norrotec.ComExpress.Aidi
         /// <summary>
         /// Each flag is a separate bit, so the native side can report several at once.
         /// </summary>
+        [Flags]
         internal enum SensorFlags
         {
             ACTIVE = 1,
@@ -207,7 +208,7 @@ namespace Norrotec.ComExpress.Aidi
                                             out uint phAidi);
 
         [DllImport("Aidi.dll")]
-        static extern bool AidiBoardOpenByName(string pszName, uint phAidi);
+        static extern bool AidiBoardOpenByName(string pszName, out uint phAidi);
 
 
         [DllImport("Aidi.dll")]
@@ -765,7 +766,7 @@ namespace Norrotec.ComExpress.Aidi
 
         internal void BoardOpen(string boardName)
         {
-            if (!AidiBoardOpenByName(boardName, m_boardHandle))
+            if (!AidiBoardOpenByName(boardName, out m_boardHandle))
             {
                 throw new Exception("Error opening board(" + boardName + ").");
             }
@@ -1081,8 +1082,8 @@ namespace Norrotec.ComExpress.Aidi
         }
 
         /// <summary>
-        /// The returned text has the form "TYPE:FLAGS", for example "CPU:ACTIVE". The first value
-        /// from the native call is read as the fan type and the second as its flags.
+        /// The returned text has the form "TYPE:FLAGS", for example "CPU:ACTIVE". The index is read
+        /// as the fan type; the native call gives the fan's current setting and its flags.
         /// </summary>
         internal string FanStatus(int index)
         {
@@ -1091,10 +1092,10 @@ namespace Norrotec.ComExpress.Aidi
                 throw new Exception("Board not open");
             }
 
-            UInt32 type = 0;
+            UInt32 setting = 0;
             UInt32 flags = 0;
 
-            if(!AidiFanGetCurrent(m_boardHandle, (uint)index, ref type, ref flags))
+            if(!AidiFanGetCurrent(m_boardHandle, (uint)index, ref setting, ref flags))
             {
                 throw new Exception("Failed to get fan status.");
             }
@@ -1102,7 +1103,7 @@ namespace Norrotec.ComExpress.Aidi
             string s = string.Empty;
 
             //> FAN TYPE
-            switch(type)
+            switch((UInt32)index)
             {
                 case (UInt32)Fan.BOX: s += "BOX"; break;
                 case (UInt32)Fan.CHIPSET: s += "CHIPSET"; break;
@@ -1122,7 +1123,8 @@ namespace Norrotec.ComExpress.Aidi
                 case (UInt32)SensorFlags.ALARM: s += "ALARM"; break;
                 case (UInt32)SensorFlags.BROKEN: s += "BROKEN"; break;
                 case (UInt32)SensorFlags.SHORTCIRCUIT: s += "SHORTCIRCUIT"; break;
-                default: s += "UNKNOWN"; break;
+                // Several known flags at once, such as ACTIVE and ALARM, are all named.
+                default: s += (flags != 0 && flags < 16) ? ((SensorFlags)flags).ToString() : "UNKNOWN"; break;
             }
 
             return s;

@@ -110,6 +110,7 @@ namespace Norrotec.ComExpress.Cgos
 		/// <summary>
 		/// These are single-bit flags, so a native status can hold several of them at once.
 		/// </summary>
+		[Flags]
 		internal enum SensorFlags : int
 		{
 			ACTIVE = 0x00000001,
@@ -421,7 +422,7 @@ namespace Norrotec.ComExpress.Cgos
 		private static extern bool CgosBoardOpenByName(String	pszName, out UInt32	phCgos);
 
 		[DllImportAttribute("Cgos.dll")]
-		private static extern bool CgosBoardGetName(UInt32 hCgos, out System.Text.StringBuilder pszName, UInt32 dwSize);
+		private static extern bool CgosBoardGetName(UInt32 hCgos, System.Text.StringBuilder pszName, UInt32 dwSize);
 
 		[DllImportAttribute("Cgos.dll")]
 		private static extern bool CgosBoardGetInfo(UInt32 hCgos, out BoardInfo pBoardInfo);
@@ -721,7 +722,7 @@ namespace Norrotec.ComExpress.Cgos
 			// 16.
 			System.Text.StringBuilder sb = new System.Text.StringBuilder(80);
 
-			if (!CgosLib.CgosBoardGetName(m_boardHandle, out sb, 16)) throw new Exception("Could not retrieve board name.");
+			if (!CgosLib.CgosBoardGetName(m_boardHandle, sb, 16)) throw new Exception("Could not retrieve board name.");
 
 			return sb.ToString();
 		}
@@ -920,8 +921,9 @@ namespace Norrotec.ComExpress.Cgos
 
 			string result = string.Empty;
 
-			// The setting value is read as a Fan enum. Values outside 0 to 5 fall to UNKNOWN.
-			switch ((CgosLib.Fan) currentSetting)
+			// The index is read as a Fan enum; the setting is the fan's current speed. Values
+			// outside 0 to 5 fall to UNKNOWN.
+			switch ((CgosLib.Fan) index)
 			{
 				case CgosLib.Fan.BOX:
 					result += "BOX";
@@ -948,8 +950,8 @@ namespace Norrotec.ComExpress.Cgos
 
 			result += ":";
 
-			// The status is matched as one exact value, not tested bit by bit. A combined value
-			// such as ACTIVE|ALARM (3) therefore yields UNKNOWN.
+			// A single flag is matched as one exact value; a combined value such as ACTIVE|ALARM
+			// (3) names each of its flags.
 			switch ((CgosLib.SensorFlags) currentStatus)
 			{
 				case SensorFlags.ACTIVE:
@@ -965,7 +967,7 @@ namespace Norrotec.ComExpress.Cgos
 					result += "SHORTCIRCUIT";
 					break;
 				default:
-					result += "UNKNOWN";
+					result += (currentStatus != 0 && currentStatus < 16) ? ((SensorFlags) currentStatus).ToString() : "UNKNOWN";
 					break;
 			}
 			return result;
