@@ -282,6 +282,12 @@ BOOL PurgeComm(int h, int flags)
     return 1;
 }
 
+/* Returns once everything written has left the tty. */
+BOOL FlushFileBuffers(int h)
+{
+    return valid(h) && tcdrain(h) == 0;
+}
+
 /* The errors are what the driver counted since the last call; a tty that counts none has none. */
 BOOL ClearCommError(int h, int *errors, COMSTAT *stat)
 {

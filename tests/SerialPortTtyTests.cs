@@ -70,22 +70,34 @@ namespace Taldeto.Tests
                 Thread.Sleep(10);
         }
 
-        [Fact]
-        public void OpenAppliesTheLineSettingsToTheTty()
+        /// <summary>Opens the port, reads the tty's settings with stty, and closes it.</summary>
+        string OpenAndReadSettings(SerialPort port)
         {
-            m_port.Close();
-            var port = new SerialPort(m_slave, 9600, Parity.Even, 7, StopBits.Two);
             port.Open();
-
             var stty = Process.Start(new ProcessStartInfo("stty", "-F " + m_slave + " -a") { RedirectStandardOutput = true, UseShellExecute = false });
             string settings = stty.StandardOutput.ReadToEnd();
             stty.WaitForExit();
             port.Close();
+            return settings;
+        }
+
+        [Fact]
+        public void OpenAppliesTheLineSettingsToTheTty()
+        {
+            m_port.Close();
+            string settings = OpenAndReadSettings(new SerialPort(m_slave, 9600, Parity.Even, 7, StopBits.Two));
 
             // A pseudo-terminal keeps 8 data bits and no parity bit whatever is asked (cs8 -parenb);
             // even parity still turns input parity checking on.
             Assert.Contains("speed 9600 baud", settings);
             foreach (string flag in new[] { " cstopb", " inpck", " -crtscts", " -ixon", " -icanon", " -echo" })
+                Assert.Contains(flag, settings);
+
+            // Xon, Xoff and flow control set while the port is closed are kept by Open.
+            var port = new SerialPort(m_slave) { Xon = 1, Xoff = 2, XonXoffFlowControl = true };
+            settings = OpenAndReadSettings(port);
+            Assert.Equal(new byte[] { 1, 2 }, new[] { port.Xon, port.Xoff });
+            foreach (string flag in new[] { "start = ^A;", "stop = ^B;", " ixon", " ixoff" })
                 Assert.Contains(flag, settings);
         }
 
@@ -102,6 +114,14 @@ namespace Taldeto.Tests
             Assert.Equal(0, m_port.BytesToWrite);
             Assert.False(m_port.Rts);
             Assert.False(m_port.Cts || m_port.Dsr || m_port.Ring || m_port.Dcd);
+
+            // Flush sends what is pending and leaves what was received queued.
+            Send("in");
+            AwaitQueued(2);
+            m_port.Write("out");
+            m_port.Flush();
+            Assert.Equal("out", Receive(3));
+            Assert.Equal("in", m_port.ReadExisting());
         }
 
         [Fact]
@@ -143,6 +163,11 @@ namespace Taldeto.Tests
 
             m_port.ReadTimeout = 0;
             Assert.Equal(0, m_port.Read(new byte[8], 0, 8));
+
+            // A line not yet ended is returned as far as it arrived, not dropped.
+            Send("part");
+            AwaitQueued(4);
+            Assert.Equal("part", m_port.ReadLine());
         }
 
         [Fact]

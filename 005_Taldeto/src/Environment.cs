@@ -40,7 +40,7 @@ namespace Taldeto
                 if (File.Exists(versionLocation) == false)
                     return new Component(osruntime, new Version(major, minor, build, revision));
 
-                XmlTextReader reader = new XmlTextReader(versionLocation);
+                using XmlTextReader reader = new XmlTextReader(versionLocation);
                 // External entities and DTDs are not resolved while reading the file.
                 reader.XmlResolver = null;
                 
@@ -87,14 +87,14 @@ namespace Taldeto
                     throw new NotImplementedException("This property is only supported on Windows CE");
 
                 // The device name and description live under HKLM\Ident as Name and Desc.
-                RegistryKey key = Registry.LocalMachine.OpenSubKey("Ident");
+                using RegistryKey key = Registry.LocalMachine.OpenSubKey("Ident");
                 return (string) key.GetValue("Name");
             }
             set {
                 if( !Win32.IsCompactEdition )
                     throw new NotImplementedException("This property is only supported on Windows CE");
 
-                RegistryKey key = Registry.LocalMachine.CreateSubKey("Ident");
+                using RegistryKey key = Registry.LocalMachine.CreateSubKey("Ident");
                 key.SetValue("Name", value);
                 // Flush commits the change to the registry store straight away rather than waiting
                 // for a later write.
@@ -107,14 +107,14 @@ namespace Taldeto
                 if( !Win32.IsCompactEdition )
                     throw new NotImplementedException("This property is only supported on Windows CE");
 
-                RegistryKey key = Registry.LocalMachine.OpenSubKey("Ident");
+                using RegistryKey key = Registry.LocalMachine.OpenSubKey("Ident");
                 return (string) key.GetValue("Desc");
             }
             set {
                 if( !Win32.IsCompactEdition )
                     throw new NotImplementedException("This property is only supported on Windows CE");
 
-                RegistryKey key = Registry.LocalMachine.CreateSubKey("Ident");
+                using RegistryKey key = Registry.LocalMachine.CreateSubKey("Ident");
                 key.SetValue("Desc", value);
                 key.Flush();
             }
@@ -143,7 +143,7 @@ namespace Taldeto
             byte[] notesInfo = null;
 
             try {
-                RegistryKey key = Registry.CurrentUser.OpenSubKey(@"ControlPanel\Owner");
+                using RegistryKey key = Registry.CurrentUser.OpenSubKey(@"ControlPanel\Owner");
                 if (null != key)
                 {
                     ownerInfo = (byte[])key.GetValue("Owner");
@@ -210,7 +210,7 @@ namespace Taldeto
             Encode(info.Notes, notesInfo, 0, 386);
             notesInfo[386] = (byte) (info.ShowNotesOnPowerUp ? 1 : 0);
 
-            RegistryKey key = Registry.CurrentUser.CreateSubKey(@"ControlPanel\Owner");
+            using RegistryKey key = Registry.CurrentUser.CreateSubKey(@"ControlPanel\Owner");
             key.SetValue("Owner", ownerInfo);
             key.SetValue("Notes", notesInfo);
             key.Flush();

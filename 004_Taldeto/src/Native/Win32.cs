@@ -100,7 +100,7 @@ namespace Taldeto.Native
 		/// <summary>
 		/// FILE_SHARE_DELETE
 		/// </summary>
-		public const int FILE_SHARE_DELETE = 0x00;
+		public const int FILE_SHARE_DELETE = 0x04;
 		/// <summary>
 		/// FILE_SHARE_READ   
 		/// </summary>
@@ -395,6 +395,9 @@ namespace Taldeto.Native
 		[DllImport("kernel32.dll", EntryPoint = "PurgeComm", CharSet = CharSet.Auto, SetLastError = true)]
 		static extern bool PurgeCommFE(int handle, int flags);
 
+		[DllImport("kernel32.dll", EntryPoint = "FlushFileBuffers", CharSet = CharSet.Auto, SetLastError = true)]
+		static extern bool FlushFileBuffersFE(int handle);
+
 		[DllImport("kernel32.dll", EntryPoint = "SetupComm", CharSet = CharSet.Auto, SetLastError = true)]
 		static extern bool SetupCommFE(int handle, int inQueue, int outQueue);
 
@@ -444,6 +447,9 @@ namespace Taldeto.Native
 
 		[DllImport("coredll.dll", EntryPoint = "PurgeComm", CharSet = CharSet.Auto, SetLastError = true)]
 		static extern bool PurgeCommCE(int handle, int flags);
+
+		[DllImport("coredll.dll", EntryPoint = "FlushFileBuffers", CharSet = CharSet.Auto, SetLastError = true)]
+		static extern bool FlushFileBuffersCE(int handle);
 
 		[DllImport("coredll.dll", EntryPoint = "SetupComm", CharSet = CharSet.Auto, SetLastError = true)]
 		static extern bool SetupCommCE(int handle, int inQueue, int outQueue);
@@ -510,21 +516,21 @@ namespace Taldeto.Native
 		static extern int WaveInGetNumDevsCE();
 
 		[DllImport("coredll.dll", EntryPoint = "waveInOpen", CharSet = CharSet.Auto, SetLastError = true)]
-		static extern int WaveInOpenCE(out System.IntPtr phwi, int uDeviceID, WaveFormat lpFormat,
+		static extern int WaveInOpenCE(out System.IntPtr phwi, int uDeviceID, ref WaveFormat lpFormat,
 			int dwCallback, int dwInstance, int dwFlags);
 
 		[DllImport("coredll.dll", EntryPoint = "waveInClose", CharSet = CharSet.Auto, SetLastError = true)]
 		static extern int WaveInCloseCE(IntPtr hwi);
 
 		[DllImport("coredll.dll", EntryPoint = "waveInPrepareHeader", CharSet = CharSet.Auto, SetLastError = true)]
-		static extern int WaveInPrepareHeaderCE(IntPtr hWaveIn, ref WaveHeader lpWaveInHeader,
+		static extern int WaveInPrepareHeaderCE(IntPtr hWaveIn, IntPtr lpWaveInHeader,
 			int uSize);
 
 		[DllImport("coredll.dll", EntryPoint = "waveInAddBuffer", CharSet = CharSet.Auto, SetLastError = true)]
-		static extern int WaveInAddBufferCE(IntPtr hwi, ref WaveHeader pwh, int cbwh);
+		static extern int WaveInAddBufferCE(IntPtr hwi, IntPtr pwh, int cbwh);
 
 		[DllImport("coredll.dll", EntryPoint = "waveInUnprepareHeader", CharSet = CharSet.Auto, SetLastError = true)]
-		static extern int WaveInUnprepareHeaderCE(IntPtr hWaveIn, ref WaveHeader lpWaveInHeader,
+		static extern int WaveInUnprepareHeaderCE(IntPtr hWaveIn, IntPtr lpWaveInHeader,
 			int uSize);
 
 		[DllImport("coredll.dll", EntryPoint = "waveInStart", CharSet = CharSet.Auto, SetLastError = true)]
@@ -546,7 +552,7 @@ namespace Taldeto.Native
 		public static uint IOCTL_PROCESSOR_INFO = CTL_CODE(FILE_DEVICE_HAL, 25, METHOD_BUFFERED, FILE_ANY_ACCESS);
 
 		/// <summary>
-		/// The field order and sizes must stay as they are. The struct is marshaled by value into
+		/// The field order and sizes must stay as they are. The struct is passed by reference to
 		/// waveInOpen and has to match the native WAVEFORMATEX layout field for field.
 		/// </summary>
 		[StructLayout(LayoutKind.Sequential)]
@@ -1089,6 +1095,21 @@ namespace Taldeto.Native
 		}
 
 		/// <summary>
+		/// Writes out all buffered data of a file or communications resource, waiting until it
+		/// has been sent.
+		/// </summary>
+		/// <param name="handle">int: Handle to serial port.</param>
+		public static bool FlushFileBuffers(int handle)
+		{
+			if (IsCompactEdition)
+			{
+				return FlushFileBuffersCE(handle);
+			}
+
+			return FlushFileBuffersFE(handle);
+		}
+
+		/// <summary>
 		/// Initializes a communications device.
 		/// </summary>
 		/// <param name="handle">int: Handle to serial port.</param>
@@ -1432,7 +1453,7 @@ namespace Taldeto.Native
 			{
 				// The null callback, instance and flags mean no completion notification is
 				// requested. Callers must poll the header flags to find out when a buffer is done.
-				int result = WaveInOpenCE(out handle, deviceID, waveFormat, 0, 0, 0);
+				int result = WaveInOpenCE(out handle, deviceID, ref waveFormat, 0, 0, 0);
 				if (result != 0)
 				{
 					// The nonzero result is an MMSYSERR code from the wave API, passed to
@@ -1468,8 +1489,9 @@ namespace Taldeto.Native
 		/// <param name="nativeBuffer">Address of waveform audio buffer. It must be unmanaged. Use Marshal.AllocHGlobal
 		/// or some other unmanaged memory call to allocate this memory.</param>
 		/// <param name="size">Buffer size in bytes.</param>
-		/// <returns>Waveform audio block handle.</returns>
-		public static WaveHeader WaveInInitBuffer(IntPtr handle, IntPtr nativeBuffer, int size)
+		/// <returns>Waveform audio block handle: the address of the unmanaged WaveHeader, to be read
+		/// with Marshal.PtrToStructure and released with <see cref="WaveInDropBuffer"/>.</returns>
+		public static IntPtr WaveInInitBuffer(IntPtr handle, IntPtr nativeBuffer, int size)
 		{
 			if (!IsCompactEdition)
 			{
@@ -1493,32 +1515,35 @@ namespace Taldeto.Native
 			// Flags must be zero before waveInPrepareHeader. Stale flags from a reused header
 			// would make the prepare call fail.
 			header.Flags = 0;
+			// The driver keeps the header's address until it is unprepared, so the header lives in
+			// unmanaged memory that does not move.
+			IntPtr nativeHeader = Marshal.AllocHGlobal(Marshal.SizeOf(header));
+			Marshal.StructureToPtr(header, nativeHeader, false);
 			// The header is prepared and then queued in that order, because waveInAddBuffer
 			// rejects headers that have not been prepared.
-			int result = WaveInPrepareHeaderCE(handle, ref header, Marshal.SizeOf(header));
+			int result = WaveInPrepareHeaderCE(handle, nativeHeader, Marshal.SizeOf(header));
 			if (result != 0)
 			{
 				throw new Win32Exception(result);
 			}
-			// The same local header is passed again so the prepared flag set by the previous call
-			// goes along with it.
-			result = WaveInAddBufferCE(handle, ref header, Marshal.SizeOf(header));
+			// The same header is passed again so the prepared flag set by the previous call goes
+			// along with it.
+			result = WaveInAddBufferCE(handle, nativeHeader, Marshal.SizeOf(header));
 			if (result != 0)
 			{
 				throw new Win32Exception(result);
 			}
-			// The returned struct is a copy. The driver keeps updating its own view of the header,
-			// so BytesRecorded and the done flag in this copy are not refreshed as recording goes
+			// The driver updates BytesRecorded and the done flag in this header as recording goes
 			// on.
-			return header;
+			return nativeHeader;
 		}
 
 		/// <summary>
 		/// Cleans up the preparation performed by <see cref="WaveInInitBuffer"/>.
 		/// </summary>
 		/// <param name="handle">Handle to the waveform audio input device. This parameter is required if the waveform audio input device is already open.</param>
-		/// <param name="header">Waveform audio recording buffer.</param>
-		public static void WaveInDropBuffer(IntPtr handle, WaveHeader header)
+		/// <param name="header">Waveform audio block handle returned by <see cref="WaveInInitBuffer"/>.</param>
+		public static void WaveInDropBuffer(IntPtr handle, IntPtr header)
 		{
 			// The same platform guard as the other wave calls, checked before the handle is
 			// validated.
@@ -1530,9 +1555,10 @@ namespace Taldeto.Native
 			{
 				throw new ArgumentNullException();
 			}
-			// The header is passed by value into this method, so the unprepare works on a copy of
-			// the caller's struct. The result code is not checked.
-			WaveInUnprepareHeaderCE(handle, ref header, Marshal.SizeOf(header));
+			// The unprepare works on the driver's own header, which is then freed. The result code
+			// is not checked.
+			WaveInUnprepareHeaderCE(handle, header, Marshal.SizeOf(typeof(WaveHeader)));
+			Marshal.FreeHGlobal(header);
 		}
 
 		/// <summary>

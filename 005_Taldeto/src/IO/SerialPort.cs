@@ -711,9 +711,10 @@ namespace Taldeto.IO
             while( true )
             {
                 int numbytes = Read( b, 0, b.Length );
-                // A read returning no bytes discards any partial line and yields an empty string.
+                // A read returning no bytes ends the line with what has arrived, so a partial
+                // line is returned rather than lost; with nothing read it is an empty string.
                 if( numbytes == 0 )
-                    return String.Empty;
+                    return builder.ToString();
                 // Either CR or LF ends a line, so a CRLF pair gives an empty line on the next
                 // call.
                 if( b[ 0 ] == '\n' || b[ 0 ] == '\r' )
@@ -788,9 +789,9 @@ namespace Taldeto.IO
 
         public override void Flush()
         {
-            // Flushing here discards both queues instead of pushing pending output out.
-            DiscardInBuffer();
-            DiscardOutBuffer();
+            // Pending output is sent; received data stays queued.
+            if( !FlushFileBuffers( Handle ) )
+                ThrowWin32Exception();
         }
 
         public override long Seek( long offset, SeekOrigin origin )
@@ -859,8 +860,8 @@ namespace Taldeto.IO
             m_errors.Break = ( lpErrors & 0x10 ) != 0;
             m_errors.Frame = ( lpErrors & 0x08 ) != 0;
             m_errors.Parity = ( lpErrors & 0x04 ) != 0;
-            m_errors.RXOverrun = ( lpErrors & 0x01 ) != 0;
-            m_errors.TXOverrun = ( lpErrors & 0x02 ) != 0;
+            m_errors.RXOverrun = ( lpErrors & ( CE_RXOVER | CE_OVERRUN ) ) != 0;
+            m_errors.TXOverrun = ( lpErrors & CE_TXFULL ) != 0;
 
             return m_errors;
         }
@@ -957,8 +958,20 @@ namespace Taldeto.IO
         internal void InitializeDcb( int baudRate, Parity parity, 
                                     int dataBits, StopBits stopBits, bool discardNull)
         {
+            // The driver's state fills the fields that were never set; what was set while closed
+            // is taken from the cache.
+            var cached = m_dcb;
             if( !GetCommState( Handle, ref m_dcb ) )
                 ThrowWin32Exception();
+            if( cached.XonChar != 0 )
+                m_dcb.XonChar = cached.XonChar;
+            if( cached.XoffChar != 0 )
+                m_dcb.XoffChar = cached.XoffChar;
+            if( cached.XonLim != 0 )
+            {
+                m_dcb.XonLim = cached.XonLim;
+                m_dcb.XoffLim = cached.XoffLim;
+            }
 
             // The length field must match the marshalled struct size for the Win32 calls to accept
             // it.
@@ -967,8 +980,8 @@ namespace Taldeto.IO
             m_dcb.ByteSize = (byte)dataBits;
             m_dcb.StopBits = (byte)stopBits;
             m_dcb.Parity = (byte)parity;
-            // Flags are reset to binary mode only, dropping any flow control set before Open.
-            m_dcb.Flags = 1; // fBinary - must always be true
+            // Flags keep the flow control set before Open, with binary mode added.
+            m_dcb.Flags = cached.Flags | 1; // fBinary - must always be true
             // Bit 1 enables parity checking whenever a parity other than None is chosen.
             SetDcbFlag( 1, ( parity == Parity.None ) ? 0 : 1 );
 
