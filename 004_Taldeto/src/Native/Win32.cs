@@ -1524,6 +1524,7 @@ namespace Taldeto.Native
 			int result = WaveInPrepareHeaderCE(handle, nativeHeader, Marshal.SizeOf(header));
 			if (result != 0)
 			{
+				Marshal.FreeHGlobal(nativeHeader);
 				throw new Win32Exception(result);
 			}
 			// The same header is passed again so the prepared flag set by the previous call goes
@@ -1531,6 +1532,7 @@ namespace Taldeto.Native
 			result = WaveInAddBufferCE(handle, nativeHeader, Marshal.SizeOf(header));
 			if (result != 0)
 			{
+				WaveInDropBuffer(handle, nativeHeader);
 				throw new Win32Exception(result);
 			}
 			// The driver updates BytesRecorded and the done flag in this header as recording goes
