@@ -3,7 +3,7 @@ CONFIG ?= Debug
 # PlatformManager's desktop plug-in folder: under Mono one relative folder name, backslashes and all.
 PLUGINS := C:\Program Files\Norrotec Systems\Taldeto\Assemblies\Plugins
 TESTBIN := tests/bin/$(CONFIG)/net48
-APPBIN := 003_Norrotec/bin/$(CONFIG)/net48
+APPBIN := Norrotec/bin/$(CONFIG)/net48
 XVFB := $(if $(DISPLAY),,xvfb-run -a)
 
 .PHONY: all build test run clean
@@ -23,8 +23,8 @@ build/libkernel32.so: stubs/kernel32.c
 # with both plug-ins and their stand-in board libraries.
 define layout
 	mkdir -p '$(1)/$(PLUGINS)'
-	cp 001_AIDI/bin/$(CONFIG)/net48/Aidi.plugin.dll build/libAidi.so '$(1)/$(PLUGINS)/'
-	cp 002_Taldeto/bin/$(CONFIG)/net48/Cgos.plugin.dll build/libCgos.so '$(1)/$(PLUGINS)/'
+	cp AIDI/bin/$(CONFIG)/net48/Aidi.plugin.dll build/libAidi.so '$(1)/$(PLUGINS)/'
+	cp CGOS/bin/$(CONFIG)/net48/Cgos.plugin.dll build/libCgos.so '$(1)/$(PLUGINS)/'
 	cp build/libkernel32.so stubs/Taldeto.dll.config '$(1)/'
 endef
 
