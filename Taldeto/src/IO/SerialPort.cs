@@ -172,18 +172,18 @@ namespace Taldeto.IO
 
         public bool XonXoffFlowControl
         {
-            // Mask 0x380 covers bits 7 to 9 of the Dcb flags; software flow control reads as on
-            // only when bits 8 and 9 are set and bit 7 is clear.
-            get { return ( m_dcb.Flags & 0x380 ) == 0x300; }
+            // FLAG_XMASK covers bits 7 to 9 of the Dcb flags; software flow control reads as on
+            // only when FLAG_OUTX and FLAG_INX (bits 8 and 9) are set and bit 7 is clear.
+            get { return ( m_dcb.Flags & FLAG_XMASK ) == ( FLAG_OUTX | FLAG_INX ); }
             set
             {
                 var originalflags = m_dcb.Flags;
                 // All three bits are cleared first so turning the feature off leaves none of them
                 // set.
-                m_dcb.Flags &= ~0x380u;
+                m_dcb.Flags &= ~FLAG_XMASK;
 
                 if( value )
-                    m_dcb.Flags |= 0x300u;
+                    m_dcb.Flags |= FLAG_OUTX | FLAG_INX;
 
                 if( IsOpen && !SetCommState( Handle, ref m_dcb ) )
                 {
@@ -535,9 +535,9 @@ namespace Taldeto.IO
 
                 m_rts = value;
                 if( m_rts )
-                    EscapeCommFunction( Handle, 3 );
+                    EscapeCommFunction( Handle, SETRTS );
                 else
-                    EscapeCommFunction( Handle, 4 );
+                    EscapeCommFunction( Handle, CLRRTS );
             
             }
         }
@@ -595,9 +595,9 @@ namespace Taldeto.IO
     
                 m_dtr = value;
                 if( m_dtr )
-                    EscapeCommFunction( Handle, 5 );
+                    EscapeCommFunction( Handle, SETDTR );
                 else
-                    EscapeCommFunction( Handle, 6 );
+                    EscapeCommFunction( Handle, CLRDTR );
             }
         }
         
@@ -809,8 +809,8 @@ namespace Taldeto.IO
             if( !IsOpen ) 
                 throw new InvalidOperationException( "The specified port is not open." );
             
-            // Purge flags 10 abort pending reads and clear the receive queue.
-            if( !PurgeComm( Handle, 10 ) )
+            // Pending reads are aborted and the receive queue is cleared.
+            if( !PurgeComm( Handle, PURGE_RXABORT | PURGE_RXCLEAR ) )
                 ThrowWin32Exception();
         }
         
@@ -819,8 +819,8 @@ namespace Taldeto.IO
             if( !IsOpen ) 
                 throw new InvalidOperationException( "The specified port is not open." );
 
-            // Purge flags 5 abort pending writes and clear the transmit queue.
-            if( !PurgeComm( Handle, 5 ) )
+            // Pending writes are aborted and the transmit queue is cleared.
+            if( !PurgeComm( Handle, PURGE_TXABORT | PURGE_TXCLEAR ) )
                 ThrowWin32Exception();
         }
 
@@ -857,9 +857,9 @@ namespace Taldeto.IO
                 ThrowWin32Exception();
             
             // Each error flag is taken from its own bit of the mask returned by ClearCommError.
-            m_errors.Break = ( lpErrors & 0x10 ) != 0;
-            m_errors.Frame = ( lpErrors & 0x08 ) != 0;
-            m_errors.Parity = ( lpErrors & 0x04 ) != 0;
+            m_errors.Break = ( lpErrors & CE_BREAK ) != 0;
+            m_errors.Frame = ( lpErrors & CE_FRAME ) != 0;
+            m_errors.Parity = ( lpErrors & CE_RXPARITY ) != 0;
             m_errors.RXOverrun = ( lpErrors & ( CE_RXOVER | CE_OVERRUN ) ) != 0;
             m_errors.TXOverrun = ( lpErrors & CE_TXFULL ) != 0;
 
