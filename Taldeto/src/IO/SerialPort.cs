@@ -996,7 +996,7 @@ namespace Taldeto.IO
 
             // Flag positions 4 and 12 are two-bit fields and 15 is the 17-bit tail; every other
             // position is one bit.
-            uint flagbits = (uint)whichFlag switch
+            uint flagbits = whichFlag switch
                                 {
                                     4 => 3u,
                                     12 => 3u,
@@ -1010,7 +1010,7 @@ namespace Taldeto.IO
 
         internal int GetDcbFlag( int whichFlag )
         {
-            uint flagbits = (uint)whichFlag switch
+            uint flagbits = whichFlag switch
                                 {
                                     4 => 3u,
                                     12 => 3u,

@@ -13,8 +13,8 @@ namespace Taldeto.Media
         private const uint MIN_VOLUME = 0x00000000;
         private const uint MAX_VOLUME = 0xffff;
 
-		public const int Min = (0);
-        public const int Max = (100);
+		public const int Min = 0;
+        public const int Max = 100;
 
         private static int m_level;
         private static int m_left;
@@ -104,9 +104,9 @@ namespace Taldeto.Media
         /// &lt;&lt; 16).
         /// </summary>
         private static void SetVolume(int volume, int left, int right) {
-            float v = ((float) volume * 1.0F) / ((float) Max * 1.0F);
-            float l = ((float) left / 100.0F) * 1.0F;
-            float r = ((float) right / 100.0F) * 1.0F;
+            float v = (float) volume / Max;
+            float l = (float) left / Max;
+            float r = (float) right / Max;
             uint v0 = Convert(v * l);
             uint v1 = Convert(v * r);
             Win32.SetVolume((v0 & MAX_VOLUME) | (v1 << 16));

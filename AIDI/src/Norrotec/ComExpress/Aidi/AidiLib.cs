@@ -865,7 +865,7 @@ namespace Norrotec.ComExpress.Aidi
                 throw new Exception("Could not retrieve running time meter.");
             }
 
-            return (long)count;
+            return count;
         }
 
 
@@ -978,7 +978,7 @@ namespace Norrotec.ComExpress.Aidi
             {
                 int bytesInNext = Math.Min(bytesToRead - bytesRead, 31);
 
-                if (!AidiI2CRead(m_boardHandle, (uint)busIndex, address, buffer, (uint)(bytesInNext)))
+                if (!AidiI2CRead(m_boardHandle, (uint)busIndex, address, buffer, (uint)bytesInNext))
                 {
                     throw new Exception(string.Format("Could not read from I2C bus {0} device {1:X2}.", busIndex, busAddress));
                 }
@@ -1004,7 +1004,7 @@ namespace Norrotec.ComExpress.Aidi
             }
 
             byte address = (byte)busAddress;
-            if (!AidiI2CWrite(m_boardHandle, (uint)busIndex, address, data, (uint)(bytesToWrite)))
+            if (!AidiI2CWrite(m_boardHandle, (uint)busIndex, address, data, (uint)bytesToWrite))
             {
                 throw new Exception(string.Format("Could not write to I2C bus {0} device {1:X2}.", busIndex, busAddress));
             }
