@@ -13,11 +13,11 @@ namespace AIDI
             try
             {
                 this.m_lib = new AidiLib();
-                if (this.m_lib.BoardCount("CPU") < 1)
+                if (this.m_lib.BoardCount(AidiLib.AIDI_BOARD_CLASS_CPU) < 1)
                 {
                     throw new Exception("No Aidi hardware detected.");
                 }
-                this.m_lib.BoardOpen("CPU", 0);
+                this.m_lib.BoardOpen(AidiLib.AIDI_BOARD_CLASS_CPU, 0);
                 for (int i = 0; i < this.m_lib.I2CCount(); i++)
                 {
                     // A controller that fails to construct is skipped, so one bad bus never aborts
