@@ -14,7 +14,7 @@ namespace Taldeto.Native
 	/// </summary>
 	public class Win32
 	{
-		#region Constants (Domain-Driven Design for Win32?)
+		#region Constants
 		/// <summary>
 		/// FILE_FLAG_OVERLAPPED
 		/// </summary>
