@@ -43,7 +43,7 @@ namespace Taldeto.IO {
             // If loading fails here the exception leaves the constructor, so the instance stays
             // null and the next read of Instance tries again.
             Reconfigure(true);
-        } // Construtor
+        } // Constructor
 
 
         /// <summary>

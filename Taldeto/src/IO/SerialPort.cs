@@ -201,7 +201,7 @@ namespace Taldeto.IO
                 if( value < 0 || value > UInt16.MaxValue )
                     throw new ArgumentOutOfRangeException();
 
-                var originalxonxofflimit = m_dcb.XonLim;
+                var originalxonlimit = m_dcb.XonLim;
                 var originalxofflimit = m_dcb.XoffLim;
                 // The one value is written to both the Xon and Xoff limits, so they cannot be set
                 // apart through this property.
@@ -209,7 +209,7 @@ namespace Taldeto.IO
                 m_dcb.XoffLim = (UInt16)value;
                 if( IsOpen && !SetCommState( Handle, ref m_dcb ) )
                 {
-                    m_dcb.XonLim = originalxonxofflimit;
+                    m_dcb.XonLim = originalxonlimit;
                     m_dcb.XoffLim = originalxofflimit;
                     ThrowWin32Exception();
                 }
@@ -775,11 +775,11 @@ namespace Taldeto.IO
 
         int BitsPerCharacter()
         {
-            var bits = ( Parity == Parity.None ) ? 0 : 1;
-            var stop = (StopBits == StopBits.One ) ? 1 : 2;
+            var parityBits = ( Parity == Parity.None ) ? 0 : 1;
+            var stopBits = (StopBits == StopBits.One ) ? 1 : 2;
             // Start bit plus data, parity and stop bits; any stop setting other than One is
             // counted as two bits.
-            return 1 + DataBits + bits + stop;
+            return 1 + DataBits + parityBits + stopBits;
         }
 
         double CalculateCharacterInterval()

@@ -148,21 +148,21 @@ namespace Norrotec.ComExpress.Cgos
 			/// </summary>
 			public override string ToString()
 			{
-				string temp = string.Empty;
+				string s = string.Empty;
 
-				temp += "type = " + this.dwType + " | ";
-				temp += "flags = " + this.dwFlags + " | ";
-				temp += "alarm = " + this.dwAlarm + " | ";
-				temp += "nominal = " + this.dwSpeedNom + " | ";
-				temp += "min = " + this.dwMin + " | ";
-				temp += "max = " + this.dwMax + " | ";
-				temp += "AlarmHI = " + this.dwAlarmHi + " | ";
-				temp += "AlarmLO = " + this.dwAlarmLo + " | ";
-				temp += "HystHI = " + this.dwHystHi + " | ";
-				temp += "HystLO = " + this.dwHystLo + " | ";
-				temp += "outmin = " + this.dwOutMin + " | ";
-				temp += "outmax = " + this.dwOutMax + " | ";
-				return temp;
+				s += "type = " + this.dwType + " | ";
+				s += "flags = " + this.dwFlags + " | ";
+				s += "alarm = " + this.dwAlarm + " | ";
+				s += "nominal = " + this.dwSpeedNom + " | ";
+				s += "min = " + this.dwMin + " | ";
+				s += "max = " + this.dwMax + " | ";
+				s += "AlarmHI = " + this.dwAlarmHi + " | ";
+				s += "AlarmLO = " + this.dwAlarmLo + " | ";
+				s += "HystHI = " + this.dwHystHi + " | ";
+				s += "HystLO = " + this.dwHystLo + " | ";
+				s += "outmin = " + this.dwOutMin + " | ";
+				s += "outmax = " + this.dwOutMax + " | ";
+				return s;
 			}
 		};
 		#endregion
@@ -664,10 +664,10 @@ namespace Norrotec.ComExpress.Cgos
 			{
 				// The packed value keeps the major number in the high 16 bits and the minor number
 				// in the low 16. For example, 0x00010002 gives version 1.2.
-				UInt32 temp = CgosLib.CgosLibGetVersion();
+				UInt32 ver = CgosLib.CgosLibGetVersion();
 
-				int	major = (int)(temp >> 16) & 0xffff;
-				int minor = (int)(temp & 0xffff);
+				int	major = (int)(ver >> 16) & 0xffff;
+				int minor = (int)(ver & 0xffff);
 				
 				return new Version(major, minor);
 			}
@@ -678,10 +678,10 @@ namespace Norrotec.ComExpress.Cgos
 			get
 			{
 				// Uses the same packing as Version: high word is major, low word is minor.
-				UInt32 temp = CgosLib.CgosLibGetDrvVersion();
+				UInt32 ver = CgosLib.CgosLibGetDrvVersion();
 
-				int	major = (int)(temp >> 16) & 0xffff;
-				int minor = (int)(temp & 0xffff);
+				int	major = (int)(ver >> 16) & 0xffff;
+				int minor = (int)(ver & 0xffff);
 		
 				return new Version(major, minor);
 			}
